@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using BepInEx;
-using ShieldRestyler;
 using UnityEngine;
 using Xunit;
 using ItemType = ItemDrop.ItemData.ItemType;
