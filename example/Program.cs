@@ -32,8 +32,7 @@ public static class Program
         {
             var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2) continue;
-            float space = gui.m_playerGrid.m_elementSpace;
-            Input.mousePosition = new Vector3((int.Parse(parts[0]) + 0.5f) * space, (int.Parse(parts[1]) + 0.5f) * space);
+            Input.mousePosition = gui.m_playerGrid.GetSlotCenter(int.Parse(parts[0]), int.Parse(parts[1]));
             Input.BeginFrame(parts.Length > 2 ? new[] { Enum.Parse<KeyCode>(parts[2]) } : new KeyCode[0]);
             gui.gameObject.SendMessage("Update");
         }

@@ -102,15 +102,7 @@ namespace UnityEngine
         internal void SendMessage(string methodName)
         {
             var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            for (var type = GetType(); type != null; type = type.BaseType)
-            {
-                var method = type.GetMethod(methodName, flags | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (method != null)
-                {
-                    method.Invoke(this, null);
-                    return;
-                }
-            }
+            GetType().GetMethod(methodName, flags, null, Type.EmptyTypes, null)?.Invoke(this, null);
         }
     }
 

@@ -98,7 +98,7 @@ public class Player
     }
 }
 
-// One square element a slot, m_elementSpace pixels wide, the slot x,y centred at ((x + 0.5), (y + 0.5)) * m_elementSpace.
+// One square element a slot, m_elementSpace pixels wide, laid out from the screen's corner.
 public class InventoryGrid
 {
     public class Element
@@ -113,6 +113,9 @@ public class InventoryGrid
     private Inventory m_inventory;
 
     public Inventory GetInventory() => m_inventory;
+
+    // The screen point in the middle of slot x,y, where a host puts the mouse to hover it.
+    public Vector3 GetSlotCenter(int x, int y) => new Vector3((x + 0.5f) * m_elementSpace, (y + 0.5f) * m_elementSpace);
 
     public void UpdateInventory(Inventory inventory, Player player)
     {
@@ -131,7 +134,7 @@ public class InventoryGrid
             {
                 var go = new GameObject($"Element {x},{y}");
                 var rect = go.AddComponent<RectTransform>();
-                rect.position = new Vector3((x + 0.5f) * m_elementSpace, (y + 0.5f) * m_elementSpace);
+                rect.position = GetSlotCenter(x, y);
                 rect.sizeDelta = new Vector2(m_elementSpace, m_elementSpace);
                 m_elements.Add(new Element { Position = new Vector2i(x, y), m_button = go.AddComponent<Button>() });
             }

@@ -57,8 +57,7 @@ namespace ShieldRestyler.Tests
 
         private void Press(int x, int y, KeyCode key = KeyCode.BackQuote)
         {
-            float space = _gui.m_playerGrid.m_elementSpace;
-            Input.mousePosition = new Vector3((x + 0.5f) * space, (y + 0.5f) * space);
+            Input.mousePosition = _gui.m_playerGrid.GetSlotCenter(x, y);
             Input.BeginFrame(key);
             _gui.gameObject.SendMessage("Update");
         }
