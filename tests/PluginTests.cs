@@ -120,18 +120,24 @@ namespace ShieldRestyler.Tests
         public void Save_WritesOneLineASlot_AndSpawningRestoresThatCharactersChoices()
         {
             Load();
-            Spawn("Ragnar", Item("ShieldWood", 0), Item("ShieldIron", 1));
+            Spawn("Ragnar", Item("ShieldWood", 0), Item("ShieldIron", 1), Item(null, 2, sharedName: "$item_shield_wood"));
             Press(0, 0);
             Press(0, 0);
             Press(1, 0);
+            Press(2, 0);
             var saved = Path.Combine(Root, "ShieldRestyler", "Ragnar.cfg");
-            Assert.Equal(new[] { "ShieldIron_1_0=1", "ShieldWood_0_0=2" }, File.ReadAllLines(saved).OrderBy(l => l));
+            Assert.Equal(new[] { "$item_shield_wood_2_0=1", "ShieldIron_1_0=1", "ShieldWood_0_0=2" }, File.ReadAllLines(saved).OrderBy(l => l, StringComparer.Ordinal));
 
             var wood = Item("ShieldWood", 0);
             var iron = Item("ShieldIron", 1);
-            Spawn("Ragnar", wood, iron);
-            Assert.Equal((2, 1), (wood.m_variant, iron.m_variant));
+            var prefabless = Item(null, 2, sharedName: "$item_shield_wood");
+            var neverCycled = Item("ShieldWood", 3);
+            neverCycled.m_variant = 2;
+            Spawn("Ragnar", wood, iron, prefabless, neverCycled);
+            Assert.Equal((2, 1, 1, 2), (wood.m_variant, iron.m_variant, prefabless.m_variant, neverCycled.m_variant));
 
+            wood = Item("ShieldWood", 0);
+            iron = Item("ShieldIron", 1);
             Spawn("Astrid", wood, iron);
             Assert.Equal((0, 0), (wood.m_variant, iron.m_variant));
 

@@ -14,9 +14,9 @@ namespace ShieldRestyler.Data
 
         private static ManualLogSource Log => ShieldRestylerPlugin.Log;
 
-        public static int GetChoice(string slotKey)
+        public static int GetChoice(string slotKey, int fallback = 0)
         {
-            return _choices.TryGetValue(slotKey, out int v) ? v : 0;
+            return _choices.TryGetValue(slotKey, out int v) ? v : fallback;
         }
 
         public static void SetChoice(string slotKey, int variant)

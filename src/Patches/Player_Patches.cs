@@ -22,11 +22,11 @@ namespace ShieldRestyler.Patches
             {
                 if (item.m_shared.m_itemType != ItemDrop.ItemData.ItemType.Shield) continue;
 
-                string prefabName = item.m_dropPrefab != null ? item.m_dropPrefab.name : "";
+                string prefabName = InventoryGui_Patches.GetPrefabName(item);
                 if (!ShieldVariantDatabase.HasVariants(prefabName)) continue;
 
                 string slotKey = StyleSaveData.MakeSlotKey(item);
-                int saved = StyleSaveData.GetChoice(slotKey);
+                int saved = StyleSaveData.GetChoice(slotKey, item.m_variant);
                 item.m_variant = saved;
             }
         }
