@@ -4,7 +4,6 @@ using BepInEx.Logging;
 using HarmonyLib;
 using ShieldRestyler.Patches;
 using UnityEngine;
-using static ShieldRestyler.ShieldRestylerPlugin;
 
 namespace ShieldRestyler
 {

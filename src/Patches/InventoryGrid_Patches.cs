@@ -1,10 +1,7 @@
-using System.Collections.Generic;
 using System.Reflection;
 using HarmonyLib;
-using ShieldRestyler.Patches;
 using UnityEngine;
 using UnityEngine.UI;
-using static ShieldRestyler.ShieldRestylerPlugin;
 
 namespace ShieldRestyler.Patches
 {

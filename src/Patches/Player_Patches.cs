@@ -1,6 +1,5 @@
 using HarmonyLib;
 using ShieldRestyler.Data;
-using static ShieldRestyler.ShieldRestylerPlugin;
 
 namespace ShieldRestyler.Patches
 {
