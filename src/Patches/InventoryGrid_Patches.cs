@@ -44,8 +44,7 @@ namespace ShieldRestyler.Patches
                     flags | BindingFlags.GetProperty);
                 if (_positionProp == null)
                 {
-                    var posField = elemType.GetField("<Position>k__BackingField",
-                        BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                    var posField = elemType.GetField("<Position>k__BackingField", flags);
                     if (posField != null)
                     {
                         Log("Using backing field for Position on " + elemType.Name);
@@ -75,7 +74,7 @@ namespace ShieldRestyler.Patches
 
             var     inventory  = __instance.GetInventory();
             Vector3 mousePos   = Input.mousePosition;
-            var     hovered    = (ItemDrop.ItemData)null;
+            ItemDrop.ItemData hovered = null;
             var     flags2     = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
             foreach (var elem in elements)
@@ -94,7 +93,7 @@ namespace ShieldRestyler.Patches
                 }
                 if (rect == null || !rect.gameObject.activeInHierarchy) continue;
 
-                if (!RectTransformUtility.RectangleContainsScreenPoint(rect, (Vector2)mousePos))
+                if (!RectTransformUtility.RectangleContainsScreenPoint(rect, mousePos))
                     continue;
 
                 // Get grid position
