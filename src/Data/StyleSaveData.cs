@@ -13,7 +13,7 @@ namespace ShieldRestyler.Data
 
         private static ManualLogSource Log => ShieldRestylerPlugin.Log;
 
-        public static int GetChoice(string slotKey, int fallback = 0)
+        public static int GetChoice(string slotKey, int fallback)
         {
             return _choices.TryGetValue(slotKey, out int v) ? v : fallback;
         }

@@ -25,8 +25,7 @@ namespace ShieldRestyler.Patches
                 if (!ShieldVariantDatabase.HasVariants(prefabName)) continue;
 
                 string slotKey = StyleSaveData.MakeSlotKey(item);
-                int saved = StyleSaveData.GetChoice(slotKey, item.m_variant);
-                item.m_variant = saved;
+                item.m_variant = StyleSaveData.GetChoice(slotKey, item.m_variant);
             }
         }
     }
